@@ -2129,15 +2129,13 @@ namespace Nova.Correct.Saturability
             out int saturabilityValue)
         {
             saturabilityValue = 0;
-            // Sums the brightest mLED*nLED*multiple pixels but divides by mLED*nLED only, so the
-            // result is multiple times their mean. With multiple = 2, a mean of 100 yields 200.
             // sortImageDataRegion must hold at least mLED*nLED*multiple entries, or the index runs
             // past the end.
             for (int i = 0; i < mLED*nLED*multiple; i++)//计算亮度最大的前mLED*n*multiple个像素的平均值
             {
                 saturabilityValue = saturabilityValue + sortImageDataRegion[i];
             }
-            saturabilityValue = saturabilityValue / (mLED*nLED);
+            saturabilityValue = saturabilityValue / (mLED*nLED*multiple);
 
             return true;
         }

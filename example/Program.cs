@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 
 using Nova.Correct.LEDMatch;
-using Nova.Correct.Saturability;
 
 namespace Nova.Correct.Saturability.Example
 {

@@ -168,7 +168,7 @@ namespace Nova.Correct.Saturability.Tests
         }
 
         [Fact]
-        public void CombinedAnalysesRejectUnknownColoursAndSmallBoxes()
+        public void AnalysesRejectUnknownColoursAndSmallBoxes()
         {
             ushort[] frame = Frame(352, 32, 32, 11, 2, 100, 100, 100);
             int percentage, area;
@@ -179,6 +179,9 @@ namespace Nova.Correct.Saturability.Tests
             Assert.Equal(ASCIAType.ASCIA_UNKNOWCOLOR, analyzer.AnalyzeSaturabilityAndControlImagingArea(352, 352, 32, 32, 2, LEDColorType.Red, LEDColorType.UNKNOWN, frame, Box(352, 352), 0.5, 200, out percentage, out area, out hint));
             Assert.Equal(ASCIAType.ASCIA_FALSE, analyzer.AnalyzeSaturabilityAndControlImagingArea(352, 352, 32, 32, 2, LEDColorType.Red, LEDColorType.Red, frame, Box(33, 33), 0.5, 200, out percentage, out area, out hint));
             Assert.Equal(ASCIAType.ASCIA_FALSE, analyzer.AnalyzeSaturabilityAndControlImagingArea2(352, 352, 32, 32, 2, LEDColorType.Red, LEDColorType.Red, frame, Box(33, 33), 0.5, 200, out percentage, out area, out hint));
+            Assert.False(analyzer.ControlImagingArea2(352, 352, 32, 32, LEDColorType.UNKNOWN, frame, Box(352, 352), 200, 0.5, 200, out area, out hint));
+            Assert.False(analyzer.ControlImagingArea2(352, 352, 32, 32, LEDColorType.Red, frame, Box(33, 33), 200, 0.5, 200, out area, out hint));
+            Assert.False(analyzer.ControlImagingArea2(352, 352, 32, 32, frame, Box(33, 33), 200, 0.5, 200, out area, out hint));
         }
 
         [Fact]
@@ -220,8 +223,6 @@ namespace Nova.Correct.Saturability.Tests
             Assert.True(analyzer.ControlImagingArea2(size, size, 32, 32, LEDColorType.Red, frame, Box(32 * pitch, 32 * pitch), 200, 0.5, 255, out area, out hint));
             Assert.Equal(expectedArea, area);
             Assert.Equal(expectedHint, hint);
-            Assert.False(analyzer.ControlImagingArea2(size, size, 32, 32, LEDColorType.UNKNOWN, frame, Box(32 * pitch, 32 * pitch), 200, 0.5, 255, out area, out hint));
-            Assert.False(analyzer.ControlImagingArea2(size, size, 32, 32, LEDColorType.Red, frame, Box(33, 33), 200, 0.5, 255, out area, out hint));
         }
 
         [Theory]
@@ -241,7 +242,6 @@ namespace Nova.Correct.Saturability.Tests
             Assert.True(analyzer.ControlImagingArea2(size, size, rows, cols, frame, Box(cols * pitch, rows * pitch), 200, 0.5, 255, out area, out hint));
             Assert.Equal(expectedArea, area);
             Assert.Equal(expectedHint, hint);
-            Assert.False(analyzer.ControlImagingArea2(size, size, rows, cols, frame, Box(33, 33), 200, 0.5, 255, out area, out hint));
         }
 
         [Fact]

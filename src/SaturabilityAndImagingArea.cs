@@ -76,7 +76,7 @@ namespace Nova.Correct.Saturability
         #region 结构类型
         /// <summary>
         /// One history slot per move. state marks the slot as used. The step fields are cumulative
-        /// positions in allParameters but may be deltas in the returned thisParameters.
+        /// positions in allParameters and deltas in the returned thisParameters.
         /// </summary>
         public struct AutoParameters
         {
@@ -224,11 +224,11 @@ namespace Nova.Correct.Saturability
             Rect targetRect;
             Point2Rect(targetPoint, out targetRect);
 
-            //检查以targetPoint为角点的矩形框内的总点数是否大于mLED*nLED
+            //检查以targetPoint为角点的矩形框内的总点数是否大于mLED*nLED*multiple
             int pointQuantity = (targetRect.bottom - targetRect.top) * (targetRect.right - targetRect.left);
-            // Needs more than mLED*nLED points in the box, or the top mLED*nLED*multiple pixels
-            // used below could not exist. The check does not include multiple, though.
-            if (pointQuantity <= mLED * nLED)
+            // Needs more than mLED*nLED*multiple points in the box, or the top mLED*nLED*multiple
+            // pixels used below could not exist.
+            if (pointQuantity <= mLED * nLED * multiple)
             {
                 return ASType.AS_OTHERS;
             }
@@ -1004,8 +1004,7 @@ namespace Nova.Correct.Saturability
                     }
                 }
             }
-            // The bands are W_Use > 150, 50 < W_Use <= 150 and W_Use < 50. At exactly 50 none
-            // applies, leaving imagingArea 0 and the hint ImageArea_Normal.
+            // The bands are W_Use > 150, 50 < W_Use <= 150 and W_Use <= 50.
             if (W_Use > 50 && W_Use <= 150)//该条件下的区域不均匀，采用最大的连通域的比例来表示成像区域
             {
                 if (resultb <= 50)
@@ -1040,7 +1039,7 @@ namespace Nova.Correct.Saturability
                     }
                 }
             }
-            if (W_Use < 50)
+            if (W_Use <= 50)
             {
                 // 1000 marks an area too small to measure. The hint depends on how much of the
                 // image the rectangle fills.
@@ -1166,7 +1165,7 @@ namespace Nova.Correct.Saturability
                 }
             }
             // The bands are W_Use > average_matrix, sign_change < W_Use <= average_matrix and
-            // W_Use < sign_change. W_Use equal to sign_change matches none, leaving imagingArea 0.
+            // W_Use <= sign_change.
             if ((W_Use <= average_matrix) && (W_Use > sign_change))
             {
                 if (resultb <= sign_change)
@@ -1197,7 +1196,7 @@ namespace Nova.Correct.Saturability
                     }
                 }
             }
-            if (W_Use < sign_change)
+            if (W_Use <= sign_change)
             {
                 imagingArea = 1000;
                 if ((L <= proportion * nImageWidth) || (S <= proportion * nImageHeight))
@@ -1545,7 +1544,7 @@ namespace Nova.Correct.Saturability
             // 50 * 4 / 1 = 200.
             imagingArea = imagingArea * LEDTotal / LEDInterval;
             //占总面积的比
-            double proportionValue = imagingArea / pointQuantity;
+            double proportionValue = (double)imagingArea / pointQuantity;
 
             // The ratio is clamped to 1..3, so the estimate is at most three times the interval
             // percentage. This local hides the proportion field.
@@ -1779,14 +1778,14 @@ namespace Nova.Correct.Saturability
                     // With a step3 jump larger than 1, keep moving one unit in step3's current
                     // direction. Otherwise the next move switches to one unit of step2, signed by
                     // step2 if step3 is 0 and by step3 otherwise. A zero step2 in that case
-                    // divides by zero.
+                    // gives no move.
                     direct = allParameters[times - 1].step3 / Math.Abs(allParameters[times - 1].step3);
                 }
                 else
                 {
                     if (allParameters[times - 1].step3 == 0)
                     {
-                        step2 = allParameters[times - 1].step2 / Math.Abs(allParameters[times - 1].step2);
+                        step2 = Math.Sign(allParameters[times - 1].step2);
                     }
                     else
                     {
@@ -1865,11 +1864,11 @@ namespace Nova.Correct.Saturability
 
                 thisParameters.state = true;
                 thisParameters.autoFocus = true;
-                // thisParameters is set to positions relative to slot times-2, not to a delta,
-                // unlike AllParametersGoOn.
-                thisParameters.step3 = allParameters[times - 2].step3 + direct;//（+）相机向远离屏体方向移动1步
-                thisParameters.step2 = allParameters[times - 2].step2 + step2;
-                thisParameters.step1 = allParameters[times - 2].step1 + step1;
+                // As in AllParametersGoOn, thisParameters is the move from slot times-1 to the new
+                // slot, here one unit on from slot times-2.
+                thisParameters.step3 = allParameters[times - 2].step3 + direct - allParameters[times - 1].step3;//（+）相机向远离屏体方向移动1步
+                thisParameters.step2 = allParameters[times - 2].step2 + step2 - allParameters[times - 1].step2;
+                thisParameters.step1 = allParameters[times - 2].step1 + step1 - allParameters[times - 1].step1;
 
                 allParameters[times].state = true;
                 allParameters[times].autoFocus = true;
@@ -1888,19 +1887,19 @@ namespace Nova.Correct.Saturability
                 if (Math.Abs(step3) > 0)
                 {
                     // Reverses one unit against the last step3 direction. If step3 is 0, step2 is
-                    // reversed instead, which requires a non-zero step2.
+                    // reversed instead; a zero step2 gives no move.
                     direct = -allParameters[times - 1].step3 / Math.Abs(allParameters[times - 1].step3);
                 }
                 else
                 {
-                    step2 = -allParameters[times - 1].step2 / Math.Abs(allParameters[times - 1].step2);
+                    step2 = -Math.Sign(allParameters[times - 1].step2);
                 }
 
                 thisParameters.state = true;
                 thisParameters.autoFocus = true;
-                thisParameters.step3 = allParameters[times - 1].step3 + direct;
-                thisParameters.step2 = allParameters[times - 1].step2 + step2;
-                thisParameters.step1 = allParameters[times - 1].step1 + step1;
+                thisParameters.step3 = direct;
+                thisParameters.step2 = step2;
+                thisParameters.step1 = step1;
 
                 allParameters[times].state = true;
                 allParameters[times].autoFocus = true;
@@ -2578,9 +2577,13 @@ namespace Nova.Correct.Saturability
             Array.Reverse(num_single);
             // Ratio is the mean count of the busiest seventh of blocks divided by the pixels per
             // block. Example: 16 blocks give 2; if they count 3000 and 2800 out of 100 x 75 px,
-            // Ratio = 5800 / 15000 = 0.39. With fewer than 7 blocks, Conv_num is 0 and the
-            // division is 0/0.
+            // Ratio = 5800 / 15000 = 0.39. With fewer than 7 blocks, every block is averaged
+            // instead, as in GetSaturabilityValue.
             int Conv_num = num_single.Length / 7;
+            if (Conv_num == 0)
+            {
+                Conv_num = num_single.Length;
+            }
             double num_each = 0;
             for (int i = 0; i < Conv_num; i++)
             {

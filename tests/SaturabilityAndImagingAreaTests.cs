@@ -86,6 +86,8 @@ namespace Nova.Correct.Saturability.Tests
 
             // (33 - 1) * (33 - 1) = 1024 points is not more than mLED*nLED.
             Assert.Equal(ASType.AS_OTHERS, analyzer.AnalyzeSaturability(128, 128, 32, 32, 2, LEDColorType.Red, frame, Box(33, 33), 255, out value, out percentage));
+            // 39 * 39 = 1521 points is fewer than the brightest 2048 that multiple 2 averages.
+            Assert.Equal(ASType.AS_OTHERS, analyzer.AnalyzeSaturability(128, 128, 32, 32, 2, LEDColorType.Red, frame, Box(40, 40), 255, out value, out percentage));
         }
 
         [Theory]
@@ -232,9 +234,10 @@ namespace Nova.Correct.Saturability.Tests
         [InlineData(352, 32, 32, 11, 9, 170, HintType.Camera_AdjustLEDinterlace)]
         [InlineData(200, 32, 32, 4, 2, 1000, HintType.Camera_AdjustCameraProportion)]
         [InlineData(1344, 192, 8, 7, 5, 79, HintType.ImageArea_Normal)]     // multi-screen module
+        [InlineData(192, 16, 16, 12, 8, 116, HintType.ImageArea_Normal)]    // four blocks, all counted
         public void GreyBlockImagingAreaFollowsTheModulesBands(int size, int rows, int cols, int pitch, int dot, int expectedArea, HintType expectedHint)
         {
-            // Single screen: W_Use is 86 at pitch 12, 72 at pitch 11, 9 at pitch 4; the multi-screen case has W_Use 49.
+            // Single screen: W_Use is 86 at pitch 12 (either module size), 72 at pitch 11, 9 at pitch 4; the multi-screen case has W_Use 49.
             ushort[] frame = Frame(size, rows, cols, pitch, dot, 200);
             int area;
             HintType hint;
@@ -315,15 +318,20 @@ namespace Nova.Correct.Saturability.Tests
 
             move = new AutoParameters();
             Assert.True(analyzer.AutomaticRegulationIA2(150, ref history, ref move));
-            Assert.Equal(0, move.step3);
+            Assert.Equal(-1, move.step3);       // from (1, 0) back to the start, then one step2 unit
             Assert.Equal(1, move.step2);
             Assert.Equal(0, history[2].step3);
             Assert.Equal(1, history[2].step2);
 
-            // Still too large after that: stepping step2 back leaves nothing to move.
+            // Still too large after that: one step2 unit back.
             move = new AutoParameters();
-            Assert.False(analyzer.AutomaticRegulationIA2(150, ref history, ref move));
+            Assert.True(analyzer.AutomaticRegulationIA2(150, ref history, ref move));
+            Assert.Equal(-1, move.step2);
             Assert.Equal(0, history[3].step2);
+
+            // Back at the start with no direction left: nothing to move.
+            move = new AutoParameters();
+            Assert.False(analyzer.AutomaticRegulationIA2(20, ref history, ref move));
         }
 
         [Theory]
@@ -383,6 +391,7 @@ namespace Nova.Correct.Saturability.Tests
         [InlineData(10, 30)]
         [InlineData(50, 60)]
         [InlineData(100, 90)]
+        [InlineData(55, 66)]    // 220 / 100 = 2.2
         public void IntervalEstimateScalesByTheClampedShare(int imagingArea, int expected)
         {
             // 10 x 10 points; the sample is one LED in four.

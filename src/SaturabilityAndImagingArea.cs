@@ -995,8 +995,8 @@ namespace Nova.Correct.Saturability
                     }
                     else
                     {
-                        double conK = (double)300;               //提高了的增益倍数
-                        int conB = (int)-30;                     //便宜量                    
+                        double conK = 300;                       //提高了的增益倍数
+                        int conB = -30;                          //便宜量                    
                         // When more than 60% of a busy block is lit, the area comes from the ratio
                         // instead: 300 * R - 30, so R = 0.8 gives 210.
                         imagingArea = (int)(R_Result * conK) + conB;
@@ -1026,8 +1026,8 @@ namespace Nova.Correct.Saturability
                     }
                     else
                     {
-                        double conK = (double)300;               //提高了的增益倍数
-                        int conB = (int)-30;                     //便宜量
+                        double conK = 300;                       //提高了的增益倍数
+                        int conB = -30;                          //便宜量
                         imagingArea = (int)(R_Result * conK) + conB;
                         // The proportion hint is given when the lit rectangle spans at most 80% of
                         // the image in either direction. Otherwise the interlace hint is given.
@@ -1115,7 +1115,7 @@ namespace Nova.Correct.Saturability
             }
             else                               //对于双屏及双屏以上的模组
             {
-                N_result = 1f;              //默认照片的灯点覆盖良好      
+                N_result = 1;              //默认照片的灯点覆盖良好      
                 average_matrix = 45;        //对于平均值矩阵进行填充，由于得到的平均值矩阵不能只对角线有值，还需要填充0
                 sign_change = 15;
                 multi = 3;
@@ -1137,7 +1137,7 @@ namespace Nova.Correct.Saturability
                 {
                     // For a small bright count, the area is resultb scaled by multi (2 or 3). Only
                     // an exact 50 counts as normal.
-                    imagingArea = (int)resultb * multi;
+                    imagingArea = resultb * multi;
                     if (imagingArea == 50)
                         reminder = HintType.ImageArea_Normal;
                     else reminder = HintType.Camera_EnlargeImagingArea;
@@ -1157,8 +1157,8 @@ namespace Nova.Correct.Saturability
                     }
                     else
                     {
-                        double conK = (double)300;               //调的增益倍数
-                        int conB = (int)-30;                     //便宜量
+                        double conK = 300;                       //调的增益倍数
+                        int conB = -30;                          //便宜量
                         imagingArea = (int)(R_Result * conK) + conB;
                         reminder = HintType.Camera_ShrinkImagingArea;
                     }
@@ -1170,7 +1170,7 @@ namespace Nova.Correct.Saturability
             {
                 if (resultb <= sign_change)
                 {
-                    imagingArea = (int)resultb * multi;
+                    imagingArea = resultb * multi;
                     if (imagingArea == 50)
                         reminder = HintType.ImageArea_Normal;
                     else reminder = HintType.Camera_EnlargeImagingArea;
@@ -1185,8 +1185,8 @@ namespace Nova.Correct.Saturability
                     }
                     else
                     {
-                        double conK = (double)300;               //调的增益倍数
-                        int conB = (int)-30;                     //便宜量
+                        double conK = 300;                       //调的增益倍数
+                        int conB = -30;                          //便宜量
                         imagingArea = (int)(R_Result * conK) + conB;
                         if ((L <= proportion * nImageWidth) || (S <= proportion * nImageHeight))
                         {
@@ -1234,7 +1234,7 @@ namespace Nova.Correct.Saturability
             }
 
             //当测得的成像面积值在规定范围内时，认为对焦完成，无需继续调节，直接退出
-            if (area >= (double)MinArea && area <= (double)MaxArea)
+            if (area >= MinArea && area <= MaxArea)
             {
                 return false;
             }
@@ -1244,7 +1244,7 @@ namespace Nova.Correct.Saturability
             if (times == 0)
             {
                 //初始值 > MaxArea 不需要调节
-                if (area > (double)MaxArea)
+                if (area > MaxArea)
                 {
                     return false;
                 }
@@ -1269,7 +1269,7 @@ namespace Nova.Correct.Saturability
             allParameters[times - 1].area = area;
 
             //初始值 < MinArea
-            if (area < (double)MinArea)
+            if (area < MinArea)
             {
                 // Once the camera has gone 8 or more step3 units outward without an inward move,
                 // the direction reverses with a -1 step.
@@ -1290,7 +1290,7 @@ namespace Nova.Correct.Saturability
             }
 
             //初始值 > MaxArea
-            if (area > (double)MaxArea)
+            if (area > MaxArea)
             {
                 AllParametersGoBack(ref allParameters, ref thisParameters);
             }
@@ -1326,7 +1326,7 @@ namespace Nova.Correct.Saturability
             }
 
             //当测得的成像面积值在规定范围内时，认为对焦完成，无需继续调节，直接退出
-            if (area >= (double)MinArea && area <= (double)MaxArea)
+            if (area >= MinArea && area <= MaxArea)
             {
                 return false;
             }
@@ -1402,10 +1402,10 @@ namespace Nova.Correct.Saturability
 
 
             //初始值 < MinArea
-            if (area < (double)MinArea)
+            if (area < MinArea)
             {
                 //上一次值 < MinArea
-                if (allParameters[startID].area < (double)MinArea)
+                if (allParameters[startID].area < MinArea)
                 {
                     // Area barely changed (within 3): take a 3-unit stride in the same direction.
                     if (System.Math.Abs(allParameters[startID].area - area) <= 3)
@@ -1439,7 +1439,7 @@ namespace Nova.Correct.Saturability
                 }
 
                 //上一次值 > MaxArea
-                if (allParameters[startID].area > (double)MaxArea)
+                if (allParameters[startID].area > MaxArea)
                 {
                     thisParameters.state = true;
                     thisParameters.step2 = (-direct) * 3;
@@ -1450,10 +1450,10 @@ namespace Nova.Correct.Saturability
             }
 
             //初始值 > MaxArea
-            if (area > (double)MaxArea)
+            if (area > MaxArea)
             {
                 //上一次值 > MaxArea
-                if (allParameters[startID].area > (double)MaxArea)
+                if (allParameters[startID].area > MaxArea)
                 {
                     if (System.Math.Abs(allParameters[startID].area - area) <= 3)
                     {
@@ -1483,7 +1483,7 @@ namespace Nova.Correct.Saturability
                         }
                 }
                 //上一次值 < MinArea
-                if (allParameters[startID].area < (double)MinArea)
+                if (allParameters[startID].area < MinArea)
                 {
                     thisParameters.state = true;
                     thisParameters.step2 = (-direct) * 3;
@@ -1735,7 +1735,7 @@ namespace Nova.Correct.Saturability
 
             // Still below MinArea two steps back. If the area changed by less than 5, the last
             // step is doubled; otherwise it is repeated.
-            if (allParameters[times - 2].area < (double)MinArea)
+            if (allParameters[times - 2].area < MinArea)
             {
                 if (Math.Abs(allParameters[times - 1].area - allParameters[times - 2].area) < 5)
                 {
@@ -1837,7 +1837,7 @@ namespace Nova.Correct.Saturability
                 return;
             }
 
-            if (allParameters[times - 2].area < (double)MaxArea)
+            if (allParameters[times - 2].area < MaxArea)
             {
                 int step3Length = 0;
 
@@ -2407,7 +2407,7 @@ namespace Nova.Correct.Saturability
 
             // The cut-off is saturabilityValue * threshold, and the count uses a strict
             // greater-than.
-            double thresholdValue = (double)saturabilityValue * threshold;
+            double thresholdValue = saturabilityValue * threshold;
 
             foreach (ushort imageData in imageDataRegion)
             {
@@ -2589,7 +2589,7 @@ namespace Nova.Correct.Saturability
             {
                 num_each = num_each + num_single[i];
             }
-            Ratio = (double)num_each / (double)(((int)System.Math.Ceiling((double)nWidth / n) * (int)System.Math.Ceiling((double)nHeight / m)) * Conv_num);
+            Ratio = num_each / (detectRectwidth * detectRectHeight * Conv_num);
             Sig_Average = null;
             num_single = null;
             // Forces a full collection on every call. This method always returns 0; its results

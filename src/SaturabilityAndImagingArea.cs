@@ -141,11 +141,8 @@ namespace Nova.Correct.Saturability
         /// <returns>最终的饱和度</returns>
         public float ScreenMapSaturabilityPercentage(float SaturabilityPercentage, LEDColorType LEDColor)
         {
-            float Screen_SPmin = this.SPmin;
-            float Screen_SPmax = this.SPmax;
             float Screen_standardSPmin = this.SPmin;
             float Screen_standardSPmax = this.SPmax;
-            float Screen_SaturabilityPercentage = 0f;
 
             switch (LEDColor)
             {
@@ -162,9 +159,7 @@ namespace Nova.Correct.Saturability
                     Screen_standardSPmax = BlueScreenMapSPMax;
                     break;
             }
-            Screen_SaturabilityPercentage = mapSaturabilityPercentage(Screen_standardSPmin, Screen_standardSPmax, SaturabilityPercentage, Screen_SPmin, Screen_SPmax);
-
-            return Screen_SaturabilityPercentage;
+            return mapSaturabilityPercentage(Screen_standardSPmin, Screen_standardSPmax, SaturabilityPercentage, this.SPmin, this.SPmax);
         }
 
         /// <summary>
@@ -175,11 +170,8 @@ namespace Nova.Correct.Saturability
         /// <returns>最终的饱和度</returns>
         public float CabinetMapSaturabilityPercentage(float SaturabilityPercentage, LEDColorType LEDColor)
         {
-            float Cabinet_SPmin = this.SPmin;
-            float Cabinet_SPmax = this.SPmax;
             float Cabinet_standardSPmin = this.SPmin;
             float Cabinet_standardSPmax = this.SPmax;
-            float Cabinet_SaturabilityPercentage = 0f;
 
             switch (LEDColor)
             {
@@ -196,9 +188,7 @@ namespace Nova.Correct.Saturability
                     Cabinet_standardSPmax = BlueCabinetMapSPMax;
                     break;
             }
-            Cabinet_SaturabilityPercentage = mapSaturabilityPercentage(Cabinet_standardSPmin, Cabinet_standardSPmax, SaturabilityPercentage, Cabinet_SPmin, Cabinet_SPmax);
-
-            return Cabinet_SaturabilityPercentage;
+            return mapSaturabilityPercentage(Cabinet_standardSPmin, Cabinet_standardSPmax, SaturabilityPercentage, this.SPmin, this.SPmax);
         }
 
         public ASType AnalyzeSaturability(
@@ -1534,8 +1524,6 @@ namespace Nova.Correct.Saturability
         #region 间隔预估
         public int IntervalSpeculateTotalSaturabilityPercentage(Point[] targetPoint, int LEDInterval, int imagingArea, int LEDTotal, int saturabilityPercentageInterval)
         {
-            int saturabilityPercentage = 0;
-
             Rect targetRect;
             Point2Rect(targetPoint, out targetRect);
             int pointQuantity = (targetRect.bottom - targetRect.top) * (targetRect.right - targetRect.left);
@@ -1562,9 +1550,7 @@ namespace Nova.Correct.Saturability
                 proportion = 3;
             }
 
-            saturabilityPercentage = (int)(proportion * saturabilityPercentageInterval);
-
-            return saturabilityPercentage;
+            return (int)(proportion * saturabilityPercentageInterval);
         }
         #endregion 间隔预估
 
@@ -1572,23 +1558,15 @@ namespace Nova.Correct.Saturability
         //绿色红色分量信息
         public int GreenToRedSaturabilityPercentage(int saturabilityPercentageG)
         {
-            int saturabilityPercentage = 0;
-
             // Green-to-red scaling: a green 100% gives red 40%.
-            saturabilityPercentage = (int)(0.4 * saturabilityPercentageG);
-
-            return saturabilityPercentage;
+            return (int)(0.4 * saturabilityPercentageG);
         }
 
         //绿色蓝色分量信息
         public int GreenToBlueSaturabilityPercentage(int saturabilityPercentageG)
         {
-            int saturabilityPercentage = 0;
-
             // Green-to-blue scaling: a green 100% gives blue 85%.
-            saturabilityPercentage = (int)(0.85 * saturabilityPercentageG);
-
-            return saturabilityPercentage;
+            return (int)(0.85 * saturabilityPercentageG);
         }
         #endregion 屏幕显示
 
@@ -1954,10 +1932,8 @@ namespace Nova.Correct.Saturability
 
         private bool AnalyzeOverexposure(int mLED, int nLED, ushort[] imageDataRegion, int maxGrayScale)
         {
-            int overexposurePointQuantity = 0;
-
             //统计图片中大于等于maxGrayScale的过曝点个数，并判断是否超出mLED*nLED个
-            overexposurePointQuantity = getOverexposurePointQuantity(imageDataRegion, maxGrayScale);
+            int overexposurePointQuantity = getOverexposurePointQuantity(imageDataRegion, maxGrayScale);
 
             // Overexposed when at least mLED*nLED pixels sit at or above maxGrayScale. Example:
             // 1023 of 1024 gives 0 and returns false.
@@ -2048,7 +2024,6 @@ namespace Nova.Correct.Saturability
             int focusRow = 0;
             int focusCol = 0;
             int detectRectwidth = targetRect.right - targetRect.left + 1;
-            int detectRectHeight = targetRect.bottom - targetRect.top + 1;
 
             if (currentColor == LEDColorType.UNKNOWN)
             {
@@ -2085,7 +2060,6 @@ namespace Nova.Correct.Saturability
             int focusRow = 0;
             int focusCol = 0;
             int detectRectwidth = targetRect.right - targetRect.left + 1;
-            int detectRectHeight = targetRect.bottom - targetRect.top + 1;
 
             for (int i = 0; i < pointQuantity; i++)
             {
@@ -2160,9 +2134,6 @@ namespace Nova.Correct.Saturability
             int maxGrayScale
             )
         {
-
-            int saturabilityValue = 0;
-            
             // The region is split into (mLED/4) rows by (nLED/4) columns of blocks, so mLED and
             // nLED must each be at least 4 or the block-size division fails. Example: mLED = nLED
             // = 32 gives 8 x 8 = 64 blocks.
@@ -2222,7 +2193,6 @@ namespace Nova.Correct.Saturability
             ave_single.CopyTo(aveSingleSort, 0);                              //按照从大到小排列像素的饱和度值           
             Array.Sort(aveSingleSort);
             Array.Reverse(aveSingleSort);
-            saturabilityValueBuff = 0;
             // Only the top seventh of the sorted block scores is averaged: 64 blocks give 9. With
             // fewer than 7 blocks the quotient is 0, so every block is averaged instead.
             int countSingSortLength = aveSingleSort.Length / 7;        //只计算1/7的长度的数值的平均值，因为一般5*5的LED均匀性良好    
@@ -2242,9 +2212,7 @@ namespace Nova.Correct.Saturability
                 }
                  saturabilityValueBuff = saturabilityValueBuff/aveSingleSort.Length;
             }
-            saturabilityValue = (int)saturabilityValueBuff;
-
-            return saturabilityValue;
+            return (int)saturabilityValueBuff;
         }
 
         private int GetSaturabilityValueQSI(
@@ -2257,8 +2225,6 @@ namespace Nova.Correct.Saturability
             int maxGrayScale
             )
         {
-             int saturabilityValue = 0;
-
             int LED_single_x = mLED / 4;
             int LED_single_y = nLED / 4;
 
@@ -2311,7 +2277,6 @@ namespace Nova.Correct.Saturability
             ave_single.CopyTo(aveSingleSort, 0);                              //按照从大到小排列像素的饱和度值           
             Array.Sort(aveSingleSort);
             Array.Reverse(aveSingleSort);
-            saturabilityValueBuff = 0;
             int countSingSortLength = aveSingleSort.Length / 7;        //只计算1/7的长度的数值的平均值，因为一般5*5的LED均匀性良好    
             if (countSingSortLength != 0)
             {
@@ -2329,9 +2294,7 @@ namespace Nova.Correct.Saturability
                 }
                  saturabilityValueBuff = saturabilityValueBuff/aveSingleSort.Length;
             }
-            saturabilityValue = (int)saturabilityValueBuff;
-
-            return saturabilityValue;
+            return (int)saturabilityValueBuff;
         }
 
         private int getOverexposurePointQuantity(ushort[] imageDataRegion, int maxGrayScale)
@@ -2358,13 +2321,8 @@ namespace Nova.Correct.Saturability
             out int saturabilityPercentage
             )
         {
-            saturabilityPercentage = 0;
-            double saturabilityPercentageBuff = 0;
-
             //相机拍摄的图片的饱和度需要映射成显示图片的饱和度:     
-            saturabilityPercentageBuff = 100 * saturabilityValue / (0.8 * maxGrayScale);//0.8*220=176
-
-            saturabilityPercentage = (int)saturabilityPercentageBuff;
+            saturabilityPercentage = (int)(100 * saturabilityValue / (0.8 * maxGrayScale));//0.8*220=176
 
             return true;
         }
@@ -2378,12 +2336,8 @@ namespace Nova.Correct.Saturability
             out int saturabilityPercentage
             )
         {
-            saturabilityPercentage = 0;
-            double saturabilityPercentageBuff = 0;
-
             //相机拍摄的图片的饱和度需要映射成显示图片的饱和度:      
-            saturabilityPercentageBuff = 70 * saturabilityValue / (0.8 * maxGrayScale);
-            saturabilityPercentage = (int)saturabilityPercentageBuff;
+            saturabilityPercentage = (int)(70 * saturabilityValue / (0.8 * maxGrayScale));
 
             return true;
         }
@@ -2606,10 +2560,8 @@ namespace Nova.Correct.Saturability
         /// <returns>成像面积的值，该值乘以50%为调节后的成像面度值</returns>
         private int GetImagingArea(int mLED, int nLED, int num)
         {
-            int imagingArea = 0;
             // Integer division: num below mLED*nLED gives 0.
-            imagingArea = num / (mLED * nLED);
-            return imagingArea;
+            return num / (mLED * nLED);
         }
 
         /// <summary>
@@ -2627,7 +2579,6 @@ namespace Nova.Correct.Saturability
             float k = 0.0f;
             float b = 0.0f;
 
-            N = 0.0f;
             // N is fixed at zero, so the lower segment always starts at the origin: 0% maps to 0%
             // for every colour.
             a = (standardMin - N) / (min - N);

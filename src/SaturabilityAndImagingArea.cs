@@ -1535,22 +1535,22 @@ namespace Nova.Correct.Saturability
             double proportionValue = (double)imagingArea / pointQuantity;
 
             // The ratio is clamped to 1..3, so the estimate is at most three times the interval
-            // percentage. This local hides the proportion field.
-            double proportion = 0.0;
+            // percentage.
+            double clampedProportion = 0.0;
             if (proportionValue <= 1)
             {
-                proportion = 1;
+                clampedProportion = 1;
             }
             else if (proportionValue <= 3)
             {
-                proportion = proportionValue;
+                clampedProportion = proportionValue;
             }
             else
             {
-                proportion = 3;
+                clampedProportion = 3;
             }
 
-            return (int)(proportion * saturabilityPercentageInterval);
+            return (int)(clampedProportion * saturabilityPercentageInterval);
         }
         #endregion 间隔预估
 
@@ -1661,7 +1661,7 @@ namespace Nova.Correct.Saturability
         private bool AdjustFarToEnd(AutoParameters[] allParameters)
         {
             int times = 0;
-            int step = 1;
+            int direct = 1;
 
             //获取已自动分析过的次数
             for (int i = 0; i < allParameters.Length; i++)
@@ -1671,13 +1671,13 @@ namespace Nova.Correct.Saturability
                     times++;
                     if (allParameters[i].step3 < 0)
                     {
-                        step = -1;
+                        direct = -1;
                     }
                 }
             }
 
             //根据第一次和最后一次的测试数据，判断是否已经进行了向远离屏体方向移动的调节
-            if (step > 0 && allParameters[times - 1].step3 >= 8)
+            if (direct > 0 && allParameters[times - 1].step3 >= 8)
                 return true;
 
             return false;
@@ -2400,7 +2400,7 @@ namespace Nova.Correct.Saturability
             int y_Location = 0;
             int detectRectwidth = (int)System.Math.Ceiling((double)nWidth / n);
             int detectRectHeight = (int)System.Math.Ceiling((double)nHeight / m);
-            ushort[] Sig_Average = new ushort[m * n];
+            ushort[] Sig_Max = new ushort[m * n];
 
             for (int i = 0; i < nHeight; i++)
             {
@@ -2414,29 +2414,29 @@ namespace Nova.Correct.Saturability
                     y = j / detectRectwidth;
                     /***************将区域分别对应到相应的区块内部，对每一个区块存储最大值******************/
                     pix_ID = y_Location + y;
-                    if (imageDataRegion[pix] > Sig_Average[pix_ID])
+                    if (imageDataRegion[pix] > Sig_Max[pix_ID])
                     {
-                        Sig_Average[pix_ID] = imageDataRegion[pix];
+                        Sig_Max[pix_ID] = imageDataRegion[pix];
                     }
                 }
             }
             // 对每一个最大值计算平均亮度        
             double Whole_Average = 0;
-            for (int k = 0; k < Sig_Average.Length; k++)
+            for (int k = 0; k < Sig_Max.Length; k++)
             {
-                Whole_Average = Whole_Average + Sig_Average[k];
+                Whole_Average = Whole_Average + Sig_Max[k];
             }
             // Blocks darker than 30% of the mean block peak are left out. The threshold then
             // follows the lit blocks, even when most of the frame is black.
-            Whole_Average = Whole_Average / Sig_Average.Length;
+            Whole_Average = Whole_Average / Sig_Max.Length;
             // 对整体平均亮度大于30%的值重新进行平均，考虑的是黑所在部分超过70%的情况下的阈值的均值（堵头在双拓展最容易导致不均匀，因为其临近色全黑）
             double Real_Average = 0;
             int num_loc = 0;
-            for (int k = 0; k < Sig_Average.Length; k++)
+            for (int k = 0; k < Sig_Max.Length; k++)
             {
-                if (Sig_Average[k] > 0.3 * Whole_Average)
+                if (Sig_Max[k] > 0.3 * Whole_Average)
                 {
-                    Real_Average = Real_Average + Sig_Average[k];
+                    Real_Average = Real_Average + Sig_Max[k];
                     num_loc++;
                 }
             }
@@ -2465,7 +2465,7 @@ namespace Nova.Correct.Saturability
             int n = nLED / 8; //同箱体正支数
             int detectRectwidth = (int)System.Math.Ceiling((double)nWidth / n);
             int detectRectHeight = (int)System.Math.Ceiling((double)nHeight / m);
-            ushort[] Sig_Average = new ushort[m * n];
+            ushort[] Sig_Max = new ushort[m * n];
             int pix = 0;
             int pix_ID = 0;
             int x = 0;
@@ -2484,20 +2484,20 @@ namespace Nova.Correct.Saturability
                     y = j / detectRectwidth;
                     /***************将区域分别对应到相应的区块内部，对每一个区块存储最大值******************/
                     pix_ID = y_Location + y;
-                    if (imageDataRegion[pix] > Sig_Average[pix_ID])
+                    if (imageDataRegion[pix] > Sig_Max[pix_ID])
                     {
-                        Sig_Average[pix_ID] = imageDataRegion[pix];
+                        Sig_Max[pix_ID] = imageDataRegion[pix];
                     }
                 }
             }
             //对得到的大值块和mLED*nLED的值进行二值化过滤
-            for (int i = 0; i < Sig_Average.Length; i++)
+            for (int i = 0; i < Sig_Max.Length; i++)
             {
                 // Blocks whose peak is below thresholdValue (half the saturation value in the
                 // callers) are zeroed. Their pixels are then skipped in the count below.
-                if (Sig_Average[i] < thresholdValue)
+                if (Sig_Max[i] < thresholdValue)
                 {
-                    Sig_Average[i] = 0;
+                    Sig_Max[i] = 0;
                 }
             }
             //统计单块中像素值大于此块最大值的ratio倍的总个数
@@ -2514,7 +2514,7 @@ namespace Nova.Correct.Saturability
                     pix_ID = y_Location + y;
                     // Counts pixels brighter than threshold times their own block's peak, so each
                     // block is judged against its own brightness rather than a global level.
-                    if ((Sig_Average[pix_ID] != 0) && (imageDataRegion[pix] > threshold * Sig_Average[pix_ID]))//将block中大于这个点Ratio比例的个数进行计数统计
+                    if ((Sig_Max[pix_ID] != 0) && (imageDataRegion[pix] > threshold * Sig_Max[pix_ID]))//将block中大于这个点Ratio比例的个数进行计数统计
                     {
                         num_single[pix_ID]++;
                     }
@@ -2544,7 +2544,7 @@ namespace Nova.Correct.Saturability
                 num_each = num_each + num_single[i];
             }
             Ratio = num_each / (detectRectwidth * detectRectHeight * Conv_num);
-            Sig_Average = null;
+            Sig_Max = null;
             num_single = null;
             // Forces a full collection on every call. This method always returns 0; its results
             // come through num and Ratio.

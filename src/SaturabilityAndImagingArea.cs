@@ -2546,8 +2546,7 @@ namespace Nova.Correct.Saturability
             Ratio = num_each / (detectRectwidth * detectRectHeight * Conv_num);
             Sig_Max = null;
             num_single = null;
-            // Forces a full collection on every call. This method always returns 0; its results
-            // come through num and Ratio.
+            // Forces a full collection on every call.
             System.GC.Collect();
             // The return value is always 0. Callers read num and Ratio.
             return 0;
